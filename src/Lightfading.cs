@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Dims the Light on its object to nothing over fadeTime seconds once enabled.
+/// Ep2CM enables it when the "Transport" conversation ends.
+/// </summary>
+public class Lightfading : MonoBehaviour
+{
+    public float fadeTime = 4;
+
+    Light fadingLight;
+    float startIntensity;
+
+    private void OnEnable()
+    {
+        fadingLight = GetComponent<Light>();
+        startIntensity = fadingLight.intensity;
+    }
+
+    void Update()
+    {
+        fadingLight.intensity -= startIntensity * Time.deltaTime / fadeTime;
+        if (fadingLight.intensity < 0)
+        {
+            fadingLight.intensity = 0;
+        }
+    }
+}
