@@ -19,7 +19,7 @@ namespace UnityEngine.SceneManagement {
         public string name;
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     /// <summary>There are no scene files to load: LoadScene only tells sceneLoaded's listeners which scene it is.</summary>
     public static class SceneManager {
