@@ -18,7 +18,7 @@ public class ConversationTests
         foreach (string c in commands) Host.Do(c);
     }
 
-    static SolsticeGameManager Episode1()
+    internal static SolsticeGameManager Episode1()
     {
         Host.Build("episode1");
         Do("wait 0.1", "space", "space", "a", "space");

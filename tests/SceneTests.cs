@@ -119,8 +119,8 @@ public class SceneTests
     [Fact]
     public void TheAltarTiltsPoursOnceAndStartsAltar1()
     {
-        Host.Build("episode1");
-        Do("wait 0.1", "space", "space", "a", "space", "show AltarCam");
+        Episode1();
+        Do("show AltarCam");
         Transform bottle = Host.Get("AltarBottle").transform;
         Altar altar = bottle.GetComponent<Altar>();
         Do("right 20");

@@ -16,15 +16,13 @@ namespace ConversationSystem
         public Conversation(string text)
         {
             Segment seg = null;
-            bool named = false;
             foreach (string raw in text.Split('\n'))
             {
                 string line = raw.Trim();
                 if (line == "") continue;
-                if (!named)
+                if (name == "")
                 {
                     name = line;
-                    named = true;
                 }
                 else if (line.StartsWith("#"))
                 {
