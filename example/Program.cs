@@ -124,10 +124,11 @@ public static class Host
             AltarCam altarCam = Add<AltarCam>("AltarCam", false);
             altarCam.altarBottle = bottle;
             altarCam.bottleRenderer = bottleRenderer;
-            // One starter for each conversation that EndConversation reacts to; only the introduction is active.
+            // One starter trigger for each conversation that EndConversation reacts to.
             foreach (string c in new[] { "Introduction", "LightShop0", "WaterShop1", "RockShop1", "EnterWoods", "WoodsConvo", "LookAtMachinery", "FindAltar" })
             {
-                Add<ConversationStarter>(c, c == "Introduction").ConversationName = c;
+                Add<ConversationStarter>(c).ConversationName = c;
+                Get(c).AddComponent<Collider>();
             }
         }
         else
@@ -151,6 +152,8 @@ public static class Host
         }
         gm.SetActive(true);
         Engine.Step(Frame);
+        // The player starts inside the introduction's trigger.
+        if (ep1) Do("enter Introduction");
     }
 
     /// <summary>Runs one typed command, then a few frames without keys.</summary>

@@ -96,7 +96,7 @@ public class Altar : MonoBehaviour
             {
                 if (liquidPlane.localScale.y >= 0)
                 {
-                    float x = liquidPlane.localScale.y - Time.deltaTime * .01f;
+                    float x = Mathf.Max(liquidPlane.localScale.y - Time.deltaTime * .01f, 0);
                     liquidPlane.localScale = new Vector3(x, x, x);
                 }
 

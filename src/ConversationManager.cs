@@ -66,6 +66,9 @@ public class ConversationManager : MonoBehaviour {
     private void OnEnable() {
         SceneManager.sceneLoaded += OnLevelFinishedLoading;
     }
+    private void OnDisable() {
+        SceneManager.sceneLoaded -= OnLevelFinishedLoading;
+    }
     void OnLevelFinishedLoading(Scene scene, LoadSceneMode mode) {
     }
 
@@ -78,6 +81,8 @@ public class ConversationManager : MonoBehaviour {
         ProcessTextFile(FullScript);
 
         speakerDictionary = new Dictionary<string, Sprite[]>();
+        A1 = gameObject.AddComponent<AudioSource>();
+        A2 = gameObject.AddComponent<AudioSource>();
     }
     // Update is called once per frame
     void Update () {
@@ -221,7 +226,7 @@ public class ConversationManager : MonoBehaviour {
         UnityEngine.Color toTransparent = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 
         
-        // Always 0, so any voice clip plays on A1. A1 and A2 are never assigned in the code shown.
+        // Always 0, so any voice clip plays on A1.
         int speaker = 0;    //previously the foreach loop to find out which speaker
 
         // Episode 2 forces the text colour to opaque white.

@@ -14,9 +14,6 @@ public class ConversationStarter : MonoBehaviour {
     void Start () {
         // This needs an object named GameManager that has a ConversationManager.
         cm = GameObject.Find("GameManager").GetComponent<ConversationManager>();
-        // Every starter also starts its conversation on its own about 0.01 seconds after Start,
-        // whether or not it has been triggered.
-        Invoke("CallStart", 0.01f);
     }
 
     //dialogue conditions
@@ -27,7 +24,7 @@ public class ConversationStarter : MonoBehaviour {
     /// </summary>
     /// <param name="other">The collider that has interacted with the object this script is attached to.</param>
     private void OnTriggerEnter(Collider other) {
-        // started blocks a second trigger, but not the timed call set up in Start.
+        // started blocks a second trigger.
         if (other.CompareTag("Player") && !started) {
             CallStart();                    //decide to start the conversation or not
         }

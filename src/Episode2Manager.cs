@@ -151,7 +151,7 @@ public class Episode2Manager : SolsticeGameManager
                 pc.gameObject.SetActive(false);
                 lightgame.SetActive(true);
                 PromptText.text = "";
-                Destroy(PromptText.gameObject);
+                PromptText.gameObject.SetActive(false);
                 gamestate++;
             }
 

@@ -29,7 +29,7 @@ public class ConversationTests
     public void LinesShowOneByOneAndTheEndComesOnePressAfterTheLast()
     {
         SolsticeGameManager m = Episode1();
-        Do("show LightShop0", "wait 0.1");
+        Do("enter LightShop0");
         Assert.Equal("Panelluses: Come in! The light shop is open again.", Dialogue);
         Do("space");
         Assert.Equal("Panelluses: Take this cactus, it kept me company all winter.", Dialogue);
@@ -39,6 +39,8 @@ public class ConversationTests
         Assert.Equal(1, m.gamestate);
         Assert.True(Shown("cactus") && Shown("panelluses"));
         Assert.Equal("[Q] Contemplate", m.PromptText2.text);
+        m.cm.DisplayLine(new SpeechLine { text = "With a voice.", audiofilename = "Voices/line" });
+        Assert.Equal("With a voice.", Dialogue);
     }
 
     [Theory]
@@ -64,7 +66,7 @@ public class ConversationTests
         void Play(string name)
         {
             Host.player.StopPlayer();
-            Do("show " + name, "wait 0.1", "space");
+            Do("enter " + name, "space");
             Assert.False(Shown("DialogueBox"));
         }
         Play("WaterShop1");
@@ -88,12 +90,14 @@ public class ConversationTests
     {
         Episode1();
         GameObject starter = Host.Get("WaterShop1");
-        starter.SetActive(true);
-        Engine.Step(Host.Frame);
+        Do("wait 1");
         starter.SendMessage("OnTriggerEnter", Host.Get("Rock").GetComponent<Collider>());
         Assert.False(Shown("DialogueBox"));
         starter.SendMessage("OnTriggerEnter", Host.player.GetComponent<Collider>());
         Assert.Equal("The water shop smells of rain. Yuzu waves from behind the counter.", Dialogue);
+        Do("space");
+        starter.SendMessage("OnTriggerEnter", Host.player.GetComponent<Collider>());
+        Assert.False(Shown("DialogueBox"));
     }
 
     [Fact]

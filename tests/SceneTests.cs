@@ -94,7 +94,12 @@ public class SceneTests
         Do("e");
         Assert.True(Shown("LightGame"));
         Assert.Null(GameObject.Find("PromptText"));
-        Do("send GameManager BottleFull", "escape");
+        Do("send GameManager BottleFull", "enter Spirit1");
+        Assert.Same(m.PromptText.gameObject, GameObject.Find("PromptText"));
+        Assert.Equal("[E] Talk to spirit", m.PromptText.text);
+        Do("e");
+        Assert.Equal("Spirit: Not many come back from the summer.", Dialogue);
+        Do("space", "leave Spirit1", "escape");
         Assert.False(Host.quit);
         Do("wait 5");
         Assert.True(Shown("EndText"));
