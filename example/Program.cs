@@ -127,8 +127,9 @@ public static class Host
             // One starter trigger for each conversation that EndConversation reacts to.
             foreach (string c in new[] { "Introduction", "LightShop0", "WaterShop1", "RockShop1", "EnterWoods", "WoodsConvo", "LookAtMachinery", "FindAltar" })
             {
-                Add<ConversationStarter>(c).ConversationName = c;
-                Get(c).AddComponent<Collider>();
+                ConversationStarter starter = Add<ConversationStarter>(c);
+                starter.ConversationName = c;
+                starter.gameObject.AddComponent<Collider>();
             }
         }
         else

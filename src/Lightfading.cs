@@ -19,10 +19,6 @@ public class Lightfading : MonoBehaviour
 
     void Update()
     {
-        fadingLight.intensity -= startIntensity * Time.deltaTime / fadeTime;
-        if (fadingLight.intensity < 0)
-        {
-            fadingLight.intensity = 0;
-        }
+        fadingLight.intensity = Mathf.Max(fadingLight.intensity - startIntensity * Time.deltaTime / fadeTime, 0);
     }
 }
