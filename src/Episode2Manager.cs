@@ -373,9 +373,9 @@ public class Episode2Manager : SolsticeGameManager
         StartCoroutine(AudioController.FadeIn(exteriorAmbient, 3, 1));
         // The conversation starts on a later frame after a 0.01 second delay, not inside this
         // call.
-        Invoke("Ugh", 0.01f);
+        Invoke("StartSummerSceneConvo", 0.01f);
     }
-    public void Ugh()
+    public void StartSummerSceneConvo()
     {
         cm.StartConversation("SummerScene");
     }
