@@ -177,9 +177,8 @@ public class ConversationManager : MonoBehaviour {
     /// <item><description>advance the dialogue line cursor forward one position</description></item>
     /// </list>
     /// </summary>
-    /// <param name="d">The Segment's dialogue (its list of <see cref="SpeechLine"/> objects).</param>
-    public IEnumerator ProcessBranch(List<SpeechLine> d) {
-        List<SpeechLine> dialogue = d;
+    /// <param name="dialogue">The Segment's dialogue (its list of <see cref="SpeechLine"/> objects).</param>
+    public IEnumerator ProcessBranch(List<SpeechLine> dialogue) {
         int i = 0;
         // Starting with keyPressed true shows the first line right away, without waiting for the
         // player.
@@ -223,7 +222,6 @@ public class ConversationManager : MonoBehaviour {
     public void DisplayLine(SpeechLine sl) {
         
         UnityEngine.Color toWhite = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-        UnityEngine.Color toTransparent = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 
         
         // Always 0, so any voice clip plays on A1.
@@ -265,8 +263,6 @@ public class ConversationManager : MonoBehaviour {
         
         Color32 toWhite = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 
-        Color32 c0 = toWhite;
-
         int characterCount = sl.text.Length;
 
         // The bound includes characterCount itself, one index past the last character of the line.
@@ -284,10 +280,10 @@ public class ConversationManager : MonoBehaviour {
             int vertexIndex = textInfo.characterInfo[i].vertexIndex;
 
             // Set new alpha values.
-            newVertexColors[vertexIndex + 0] = c0;
-            newVertexColors[vertexIndex + 1] = c0;
-            newVertexColors[vertexIndex + 2] = c0;
-            newVertexColors[vertexIndex + 3] = c0;
+            newVertexColors[vertexIndex + 0] = toWhite;
+            newVertexColors[vertexIndex + 1] = toWhite;
+            newVertexColors[vertexIndex + 2] = toWhite;
+            newVertexColors[vertexIndex + 3] = toWhite;
 
             // Pushes the updated vertex colors to the appropriate meshes when using either the Mesh Renderer or CanvasRenderer.
             DialogueText.UpdateVertexData(TMP_VertexDataUpdateFlags.Colors32);
@@ -318,8 +314,6 @@ public class ConversationManager : MonoBehaviour {
         
         Color32 toWhite = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 
-        Color32 c0 = toWhite;
-
         // this doesn't include values that won't be visually displayed in-game (ie \n
         int characterCount = textInfo.characterCount;
         
@@ -336,10 +330,10 @@ public class ConversationManager : MonoBehaviour {
             int vertexIndex = textInfo.characterInfo[i].vertexIndex;
 
             // Set new alpha values.
-            newVertexColors[vertexIndex + 0] = c0;
-            newVertexColors[vertexIndex + 1] = c0;
-            newVertexColors[vertexIndex + 2] = c0;
-            newVertexColors[vertexIndex + 3] = c0;
+            newVertexColors[vertexIndex + 0] = toWhite;
+            newVertexColors[vertexIndex + 1] = toWhite;
+            newVertexColors[vertexIndex + 2] = toWhite;
+            newVertexColors[vertexIndex + 3] = toWhite;
 
             // Pushes the updated vertex colors to the appropriate meshes when using either the Mesh Renderer or CanvasRenderer.
             DialogueText.UpdateVertexData(TMP_VertexDataUpdateFlags.Colors32);
@@ -362,9 +356,8 @@ public class ConversationManager : MonoBehaviour {
     /// <item><description>exit the coroutine (<see cref="ExecuteNext"/>)</description></item>
     /// </list>
     /// </summary>
-    /// <param name="c">The Segment's choices (its 2 element list of <see cref="Choice"/> objects).</param>
-    public IEnumerator ProcessFork(Choice[] c) {
-        Choice[] choices = c;
+    /// <param name="choices">The Segment's choices (its 2 element list of <see cref="Choice"/> objects).</param>
+    public IEnumerator ProcessFork(Choice[] choices) {
         chooseA = false;
         chooseB = false;
         waitingForChoice = true;
