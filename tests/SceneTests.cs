@@ -187,17 +187,17 @@ public class SceneTests
         MonoBehaviour runner = o.AddComponent<BounceScript>();
         AudioSource a = o.AddComponent<AudioSource>(), b = o.AddComponent<AudioSource>(), c = o.AddComponent<AudioSource>();
         Image image = o.AddComponent<Image>();
-        Engine.Step(0.02f);
+        Engine.Step(Host.Frame);
         runner.StartCoroutine(AudioController.FadeOut(a, 2));
         runner.StartCoroutine(AudioController.FadeIn(b, 2, 0.5f));
         runner.StartCoroutine(AudioController.FadeInPlay(c, 4, 1));
         runner.StartCoroutine(AudioController.FadeImage(image, 1));
-        for (int i = 1; i < 50; i++) Engine.Step(0.02f);
+        for (int i = 1; i < 50; i++) Engine.Step(Host.Frame);
         Assert.Equal(0.5f, a.volume, 2);
         Assert.Equal(0.5f, b.volume, 2);
         Assert.Equal(0.25f, c.volume, 2);
         Assert.Equal(0.05f, image.color.a, 2);
-        for (int i = 0; i < 60; i++) Engine.Step(0.02f);
+        for (int i = 0; i < 60; i++) Engine.Step(Host.Frame);
         Assert.False(a.isPlaying);
         Assert.True(b.isPlaying && c.isPlaying);
         Assert.Equal(0.5f, b.volume, 1);
@@ -215,7 +215,7 @@ public class SceneTests
         float low = 1, high = 0, top = 1, bottom = 1;
         for (int i = 0; i < 100; i++)
         {
-            Engine.Step(0.02f);
+            Engine.Step(Host.Frame);
             low = System.Math.Min(low, bounce.position.y);
             high = System.Math.Max(high, bounce.position.y);
             Vector3 s = size.transform.localScale;
